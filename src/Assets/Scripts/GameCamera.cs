@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class GameCamera : MonoBehaviour
+{
+    public GameCamera() {
+    }
+
+    public void Fade() {
+    }
+}

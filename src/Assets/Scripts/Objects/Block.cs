@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class Block : MonoBehaviour 
+{
+	void Start () 
+	{
+	
+	}
+	
+	void Update () 
+	{
+	
+	}
+}
