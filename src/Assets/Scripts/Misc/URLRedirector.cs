@@ -43,4 +43,9 @@ public class URLRedirector
 	{
 		get { return BASE_URL + "t=missili&app=" + APP_ID + "&platform=" + Platform; }
 	}
+	
+	public static string ZalreliaURL
+	{
+		get { return BASE_URL + "t=zalrelia&app=" + APP_ID + "&platform=" + Platform; }
+	}
 }

@@ -1,0 +1,2 @@
+public class InvertedBlock : GravityObject {
+}

@@ -1,0 +1,2 @@
+public class SimpleBlock : GravityObject {
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class SpecialHeartObject : MonoBehaviour {
+
+	public enum Type {
+		Ruby,
+		Emerald,
+		Sapphire
+	}
+
+	public Type m_type;
+}

@@ -1,0 +1,49 @@
+// Runs the game from the start as the program does, in a temporary save folder, one test at a time.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class GameTest : IDisposable
+{
+	protected GameTest()
+	{
+		Host.Reset();
+		Host.Echo = false;
+		Application.persistentDataPath = Directory.CreateTempSubdirectory("fallinlove").FullName;
+		Globals.s_levelID = 1;
+		Globals.s_levelWorldIndex = 1;
+		Globals.s_levelTimestamp = -1;
+		Globals.s_openFromLevelSelection = Globals.s_openAllLevels = Globals.s_loadDevelopmentLevels = false;
+		Globals.CurrentWorld = 0;
+		Globals.ADS_ENABLED = true;
+		foreach (List<LevelData> levels in new[] { Globals.Levels, Globals.HardcoreLevels, Globals.SurvivalLevels, Globals.ChristmasLevels, Globals.TreasureLevels })
+			levels.Clear();
+		Globals.SocialLevels.Clear();
+		Billing.BillingService.Reset();
+		Program.Start();
+	}
+
+	protected static void Run(params string[] commands)
+	{
+		foreach (string command in commands)
+			Program.Execute(command);
+	}
+
+	protected static string Screen { get { return Program.Show(); } }
+
+	protected static bool Printed(string text) { return Host.Output.Exists(line => line.Contains(text)); }
+
+	protected static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
+
+	public void Dispose()
+	{
+		List<string> errors = new List<string>(Host.Errors);
+		Host.Reset();
+		Directory.Delete(Application.persistentDataPath, true);
+		Assert.Empty(errors);
+	}
+}
