@@ -165,7 +165,7 @@ public static class Program
 			if (c is UIButton && !((UIButton)c).isEnabled)
 				screen.Append(" [disabled]");
 			if (c is AudioSource && ((AudioSource)c).isPlaying)
-				screen.Append(" playing=").Append(((AudioSource)c).clip.name);
+				screen.Append(" playing=").Append(((AudioSource)c).clip.name).Append(((AudioSource)c).mute ? " (muted)" : "");
 		}
 		if (go.transform.localScale.x == 0)
 			screen.Append(" (scale 0)");

@@ -35,6 +35,9 @@ public abstract class GameTest : IDisposable
 
 	protected static string Screen { get { return Program.Show(); } }
 
+	// Whether the screen has that line, indentation aside
+	protected static bool Shows(string line) { return System.Array.Exists(Screen.Split('\n'), l => l.Trim() == line); }
+
 	protected static bool Printed(string text) { return Host.Output.Exists(line => line.Contains(text)); }
 
 	protected static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }

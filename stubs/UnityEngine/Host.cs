@@ -338,7 +338,7 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static System.Random s_random = new System.Random(0);
+		static System.Random s_random = new System.Random();
 
 		internal static void Seed(int seed) { s_random = new System.Random(seed); }
 
