@@ -1,6 +1,6 @@
 // The start: does the engine's part (scenes, frames, input, a text screen) and reads commands, one a line,
 // from standard input: wait S, key NAME, tilt ORIENTATION, touch [left|right] [FINGERS] [SECONDS],
-// press NAME, release NAME, tap NAME, call NAME.Method [int], show, quit.
+// press NAME, release NAME, tap NAME, call NAME.Method [int|OBJECT], show, quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -70,7 +70,7 @@ public static class Program
 				Find(arg).GetComponent<UIToggle>().value = true;
 				break;
 			case "call":
-				Call(arg.Substring(0, arg.LastIndexOf('.')), arg.Substring(arg.LastIndexOf('.') + 1), words.Length > 2 ? (object)int.Parse(words[2]) : null);
+				Call(arg.Substring(0, arg.LastIndexOf('.')), arg.Substring(arg.LastIndexOf('.') + 1), words.Length > 2 ? Argument(words[2]) : null);
 				break;
 			case "show":
 				Host.Print(Show());
@@ -104,6 +104,13 @@ public static class Program
 		if (go == null)
 			throw new ArgumentException("No active object " + name);
 		return go;
+	}
+
+	// A whole number, or the active object of that name (what a collision hands on)
+	static object Argument(string word)
+	{
+		int number;
+		return int.TryParse(word, out number) ? (object)number : Find(word);
 	}
 
 	// What a button wired to that method does: NAME is a component type's name or an active object's

@@ -70,6 +70,20 @@ public class StartTests : GameTest
 	}
 
 	[Fact]
+	public void DevelopmentLevelsAreListedAfterKeyOOrThreeFingersOnTheRightUntilKeyI()
+	{
+		Save.SetBool("CutsceneViewed", true);
+		Save.SetBool("IAP_UnlockAllLevels", true);
+		Run("wait 2.5", "key O", "call MainMenu.Play", "wait 1");
+		Assert.Contains("TotalHearts \"/57\"", Screen);
+		Run("key Escape", "wait 0.5", "key I", "call MainMenu.Play", "wait 1");
+		Assert.DoesNotContain("TotalHearts \"/57\"", Screen);
+		Assert.False(Save.GetBool("LoadDevelopmentLevels", true));
+		Run("key Escape", "wait 0.5", "touch right 3", "call MainMenu.Play", "wait 1");
+		Assert.Contains("TotalHearts \"/57\"", Screen);
+	}
+
+	[Fact]
 	public void SettingsApplyAndAreSaved()
 	{
 		Run("wait 2.5", "call MainMenu.Settings", "wait 1", "tap SoundOff", "tap Swipe", "tap LowSensitivity");

@@ -86,6 +86,7 @@ public class UIManager : MonoBehaviour
 	public void GotoLevelSelection()
 	{
 		ShowMenuPage(MenuPageType.Pause, false);
+		ShowMenuPage(MenuPageType.Game, false);
 		GetPage(MenuPageType.LevelComplete).GetComponent<LevelComplete>().LoadLevelSelection();
 	}
 	
