@@ -1,6 +1,6 @@
 // The start: does the engine's part (scenes, frames, input, a text screen) and reads commands, one a line,
 // from standard input: wait S, key NAME, tilt ORIENTATION, touch [left|right] [FINGERS] [SECONDS],
-// press NAME, release NAME, tap NAME, call NAME.Method [int|OBJECT], show, quit.
+// press NAME, release NAME, tap NAME, call NAME.Method [int|OBJECT|word], show, quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -106,11 +106,11 @@ public static class Program
 		return go;
 	}
 
-	// A whole number, or the active object of that name (what a collision hands on)
+	// A whole number, the active object of that name (what a collision hands on), or else the word
 	static object Argument(string word)
 	{
 		int number;
-		return int.TryParse(word, out number) ? (object)number : Find(word);
+		return int.TryParse(word, out number) ? number : (object)GameObject.Find(word) ?? word;
 	}
 
 	// What a button wired to that method does: NAME is a component type's name or an active object's
