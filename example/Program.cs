@@ -165,6 +165,8 @@ public static class Program
 				screen.Append(" sprite=").Append(((UI2DSprite)c).sprite2D.name);
 			if (c is SpriteRenderer && ((SpriteRenderer)c).sprite != null)
 				screen.Append(" sprite=").Append(((SpriteRenderer)c).sprite.name);
+			if (c is UIWidget && (((UIWidget)c).color.r < 1 || ((UIWidget)c).color.g < 1 || ((UIWidget)c).color.b < 1))
+				screen.Append(" color=").Append(((UIWidget)c).color);
 			if (c is UIWidget && ((UIWidget)c).alpha < 1)
 				screen.Append(" alpha=").Append(((UIWidget)c).alpha.ToString("0.00", CultureInfo.InvariantCulture));
 			if (c is UIToggle)
