@@ -75,15 +75,24 @@ public static partial class Scenes
 		return go;
 	}
 
+	// A prefab with the collider the engine's touches come through, and the tag that tells it apart
+	static GameObject Collidable(string name, string art, string tag = "Untagged", GameObject parent = null)
+	{
+		GameObject go = Prefab(name, art, parent);
+		go.AddComponent<BoxCollider2D>();
+		go.tag = tag;
+		return go;
+	}
+
 	static void Level(bool survival)
 	{
 		Add<LevelManager>(Obj("LevelManager"), "m_levelCompleteSFX", Clip("level_complete"));
-		GameObject heart = Prefab("Heart", "heart");
+		GameObject heart = Collidable("Heart", "heart", "Heart");
 		if (survival)
 			Add<SurvivalLogic>(Obj("SurvivalLogic"), "m_heartPrefab", heart);
 
 		GameObject staticBlock = Prefab("StaticBlock", "block_static");
-		GameObject dynamicBlock = Prefab("DynamicBlock", "block_dynamic");
+		GameObject dynamicBlock = Collidable("DynamicBlock", "block_dynamic");
 		staticBlock.layer = dynamicBlock.layer = LayerMask.NameToLayer("Walkable");
 		GameObject fall = Prefab("Fall", "fall");
 		fall.tag = "Fall";
@@ -91,15 +100,15 @@ public static partial class Scenes
 		Add<BoxCollider2D>(fall, "size", new Vector2(0.4f, 0.8f));
 		fall.AddComponent<ColliderToGravityAdapter>();
 		fall.AddComponent<Fall>();
-		GameObject costume = Prefab("Costume", "costume");
+		GameObject costume = Collidable("Costume", "costume");
 		Add<DecorativeObject>(costume, "m_sprites", CostumeSprites());
-		GameObject specialHeart = Prefab("SpecialHeart", "special_heart");
+		GameObject specialHeart = Collidable("SpecialHeart", "special_heart");
 		specialHeart.AddComponent<SpecialHeartObject>();
 		GameObject enemy = Obj("EnemySpawner");
 		Host.MakePrefab(enemy);
 		enemy.AddComponent<EnemySpawner>();
-		Prefab("Enemy", "enemy", enemy).AddComponent<Enemy>().tag = "Enemy";
+		Collidable("Enemy", "enemy", "Enemy", enemy).AddComponent<Enemy>();
 
-		Add<FetchLevelDataRealtime>(Obj("FetchLevelDataRealtime"), "staticBlock", staticBlock, "dynamicBlock", dynamicBlock, "fall", fall, "heart", heart, "costume", costume, "specialHeart", specialHeart, "exit", Prefab("Exit", "exit"), "enemy", enemy, "spikes", Prefab("Spike", "spikes"), "m_dynamicBlockColor", new Color(0.93f, 0.45f, 0.55f), "m_invertedBlockColor", new Color(0.45f, 0.55f, 0.93f));
+		Add<FetchLevelDataRealtime>(Obj("FetchLevelDataRealtime"), "staticBlock", staticBlock, "dynamicBlock", dynamicBlock, "fall", fall, "heart", heart, "costume", costume, "specialHeart", specialHeart, "exit", Collidable("Exit", "exit", "Exit"), "enemy", enemy, "spikes", Collidable("Spike", "spikes", "Spikes"), "m_dynamicBlockColor", new Color(0.93f, 0.45f, 0.55f), "m_invertedBlockColor", new Color(0.45f, 0.55f, 0.93f));
 	}
 }

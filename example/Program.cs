@@ -123,6 +123,9 @@ public static class Program
 		if (target == null)
 			throw new ArgumentException("Nothing answers " + name + "." + methodName);
 		MethodInfo method = target.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		// a component parameter (a touch's collider, a costume) is the object's component of that type
+		if (value is GameObject && typeof(Component).IsAssignableFrom(method.GetParameters()[0].ParameterType))
+			value = ((GameObject)value).GetComponent(method.GetParameters()[0].ParameterType);
 		method.Invoke(target, value == null ? new object[method.GetParameters().Length] : new[] { value });
 	}
 

@@ -33,6 +33,14 @@ public abstract class GameTest : IDisposable
 			Program.Execute(command);
 	}
 
+	// The level played through Fall's touches: that many hearts, the costume, then the exit
+	protected static void Complete(int hearts)
+	{
+		for (int i = 0; i < hearts; i++)
+			Run("call Fall.OnTriggerEnter2D Heart(Clone)");
+		Run("call Fall.OnTriggerEnter2D Costume(Clone)", "call Fall.OnTriggerEnter2D Exit(Clone)", "wait 2");
+	}
+
 	protected static string Screen { get { return Program.Show(); } }
 
 	// Whether the screen has that line, indentation aside

@@ -27,13 +27,6 @@ public class LevelTests : GameTest
 		Run("press World1", "release World1", "wait 1", "call Level" + level + ".LoadLevel", "wait 2");
 	}
 
-	static void Complete(int hearts)
-	{
-		for (int i = 0; i < hearts; i++)
-			Run("call LevelManager.HeartCollected");
-		Run("call LevelManager.CostumeCollected", "call LevelManager.ExitReached", "wait 2");
-	}
-
 	static bool Open(string level) { return GameObject.Find(level).transform.FindChild("OpenSprite").gameObject.activeSelf; }
 
 	static int Active<T>() { return UnityEngine.Object.FindObjectsOfType(typeof(T)).Length; }
@@ -87,9 +80,14 @@ public class LevelTests : GameTest
 		Play(6);
 		foreach (string part in new[] { "StaticBlock(Clone)", "DynamicBlockGroup", "InvertedBlockGroup", "GlueBlockGroup", "Heart(Clone)", "Costume(Clone) sprite=Pirate", "Exit(Clone)", "Spike(Clone)", "Enemy sprite=enemy", "SpecialHeart(Clone)", "Fall(Clone)" })
 			Assert.Contains(part, Screen);
-		Run("call LevelManager.ExitReached");
+		Run("call Fall.OnTriggerEnter2D Exit(Clone)");
 		Assert.True(Shows("Balloon sprite=balloon_costume"));
+		Run("call Fall.OnTriggerExit2D Exit(Clone)");
+		Assert.False(Shows("Balloon sprite=balloon_costume"));
 		Complete(2);
+		Assert.Single(Array.FindAll(Screen.Split('\n'), line => line.Trim() == "Heart(Clone) sprite=heart"));
+		Transform costume = Find<DecorativeObject>("Costume(Clone)").transform;
+		Assert.True(costume.parent == Fall.Instance.transform && costume.localPosition == new Vector3(0.1f, 0.3f, 0));
 		Assert.True(Save.GetBool("World_1_Level_6_Completed") && Shows("LevelComplete"));
 		Assert.Equal(2, Save.GetInt("World_1_Level_6_Hearts", 0));
 		Assert.Equal(7, Save.GetInt("LastLevelOpenedWorld_1", 1));
@@ -99,23 +97,34 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
-	public void AKilledFallCountsADeathAndAKilledEnemyComesBack()
+	public void FallDiesOnSpikesAndAnEnemyADynamicBlockLandsOnComesBack()
 	{
-		Save.SetInt("LastLevelOpenedWorld_1", 5);
+		Save.SetInt("LastLevelOpenedWorld_1", 6);
 		ToLevelSelection();
-		Play(5);
+		Play(6);
 		GameObject enemy = GameObject.Find("Enemy");
-		LevelManager.Instance.Kill(enemy);
+		Run("call Enemy.OnTriggerEnter2D DynamicBlock(Clone)");
 		Assert.False(enemy.activeSelf);
 		Assert.Equal(1, Save.GetInt("EnemiesKilled", 0));
 		Assert.True(Printed("OnAchievementReportCompleted(ENEMIES_KILLED_1, 5, True)"));
 		Run("wait 3.1");
 		Assert.True(enemy.activeSelf);
 		Assert.True((enemy.transform.parent.position - enemy.transform.position).magnitude < 0.2f);
-		LevelManager.Instance.Kill(Fall.Instance.gameObject);
-		Run("wait 1.1");
+		Run("call Fall.OnTriggerEnter2D Spike(Clone)", "wait 1.1");
 		Assert.Equal(1, Save.GetTotalDeaths());
 		Assert.Equal(2, Host.Output.FindAll(line => line == "Scene loaded: Level").Count);
+	}
+
+	[Fact]
+	public void FallTouchingAnEnemyDiesAndTheEnemyStays()
+	{
+		Save.SetInt("LastLevelOpenedWorld_1", 6);
+		ToLevelSelection();
+		Play(6);
+		Run("call Enemy.OnTriggerEnter2D Fall(Clone)", "call Fall.OnTriggerEnter2D Enemy");
+		Assert.True(Shows("Enemy sprite=enemy") && !Shows("Fall(Clone) sprite=fall"));
+		Assert.Equal(0, Save.GetInt("EnemiesKilled", 0));
+		Assert.Equal(1, Save.GetTotalDeaths());
 	}
 
 	[Fact]
@@ -144,17 +153,17 @@ public class LevelTests : GameTest
 	{
 		Save.SetBool("SurvivalPopupShown", true);
 		ToLevelSelection();
-		Run("press WorldSurvival", "release WorldSurvival", "wait 2", "call LevelManager.HeartCollected", "call LevelManager.HeartCollected");
+		Run("press WorldSurvival", "release WorldSurvival", "wait 2", "call Fall.OnTriggerEnter2D Heart(Clone)", "call Fall.OnTriggerEnter2D Heart(Clone)");
 		Assert.Equal(10, SurvivalLogic.Instance.m_emptyBlocks.Count);
 		foreach (Transform t in GameObject.Find("World").transform)
 			if (t.name == "Heart(Clone)")
 				Assert.Contains(t.position, SurvivalLogic.Instance.m_emptyBlocks);
-		Assert.Equal(2, Array.FindAll(Screen.Split('\n'), line => line == "  Heart(Clone) sprite=heart").Length);
+		Assert.Single(Array.FindAll(Screen.Split('\n'), line => line == "  Heart(Clone) sprite=heart"));
 		LevelManager.Instance.Kill(Fall.Instance.gameObject);
 		Run("wait 3");
 		Assert.True(Shows("Score \"2\"") && Shows("Record \"2\"") && Shows("RetryButton") && Shows("LevelSelectionButton"));
 		Assert.True(Social.Scores.ContainsValue(2));
-		Run("call LevelCompleteSurvival.RetryLevel", "wait 2", "call LevelManager.HeartCollected");
+		Run("call LevelCompleteSurvival.RetryLevel", "wait 2", "call Fall.OnTriggerEnter2D Heart(Clone)");
 		LevelManager.Instance.Kill(Fall.Instance.gameObject);
 		Run("wait 3");
 		Assert.True(Shows("Score \"1\"") && Shows("Record \"2\""));

@@ -40,11 +40,10 @@ public class WorldTests : GameTest, IDisposable
 	}
 
 	// The level played to its exit with the costume and that many hearts, then back to its selection
-	static void Complete(int hearts)
+	static void CompleteToLevelSelection(int hearts)
 	{
-		for (int i = 0; i < hearts; i++)
-			Run("call LevelManager.HeartCollected");
-		Run("call LevelManager.CostumeCollected", "call LevelManager.ExitReached", "wait 2", "call LevelComplete.LoadLevelSelection", "wait 1");
+		Complete(hearts);
+		Run("call LevelComplete.LoadLevelSelection", "wait 1");
 	}
 
 	// What a level button shows when open: the costume's sprite and the hearts; else "closed"
@@ -106,8 +105,9 @@ public class WorldTests : GameTest, IDisposable
 		Save.SetInt("LastLevelOpenedWorld_1", 4);
 		Enter("1");
 		Run("call Level4.LoadLevel", "wait 2");
-		LevelManager.Instance.SpecialHeartCollected(Find<SpecialHeartObject>("SpecialHeart(Clone)").m_type.ToString());
-		Complete(0);
+		Run("call Fall.OnTriggerEnter2D SpecialHeart(Clone)");
+		Assert.False(Shows("SpecialHeart(Clone) sprite=special_heart"));
+		CompleteToLevelSelection(0);
 		Assert.True(Save.GetBool("SpecialHeartCollected_Ruby"));
 		Run("call LevelSelection.BackButtonPressed", "wait 1", "press WorldTreasure", "release WorldTreasure", "wait 1");
 		Assert.Equal(new[] { "", "closed" }, new[] { Shown("Level1"), Shown("Level2") });
@@ -156,7 +156,7 @@ public class WorldTests : GameTest, IDisposable
 		Save.SetBool("SocialPopupShown", true);
 		Enter("Social");
 		Run("call Level2.LoadLevel", "wait 2");
-		Complete(3);
+		CompleteToLevelSelection(3);
 		Assert.True(Shows("TotalHeartsLabel \"25\"") && Shown("Level2") == "Chef Heart1 Heart2 Heart3");
 		Run("call SocialLevelSelection.BackButtonPressed", "wait 2");
 		Assert.True(Shows("TotalHearts \"28\""));

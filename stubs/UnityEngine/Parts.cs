@@ -78,7 +78,9 @@ namespace UnityEngine
 
 	public class Collider : Behaviour { }
 
-	public class BoxCollider2D : Behaviour
+	public class Collider2D : Behaviour { }
+
+	public class BoxCollider2D : Collider2D
 	{
 		public Vector2 size = Vector2.one;
 	}

@@ -15,6 +15,12 @@ public class Enemy : MonoBehaviour {
 		transform.localPosition = pos;
 	}
 
+	// a dynamic block landing on the enemy: its collider belongs to a tagged block group
+	void OnTriggerEnter2D(Collider2D other) {
+		if(other.transform.parent != null && other.transform.parent.tag.Equals("DynamicBlock"))
+			LevelManager.Instance.Kill(gameObject);
+	}
+
 	public void Kill() {
 		gameObject.SetActive(false);
 		transform.parent.GetComponent<EnemySpawner>().Respawn();

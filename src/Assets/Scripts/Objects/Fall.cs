@@ -32,6 +32,32 @@ public class Fall : MonoBehaviour {
 		m_didMoveInSession = true;
 	}
 
+	void OnTriggerEnter2D(Collider2D other) {
+		DecorativeObject costume = other.GetComponent<DecorativeObject>();
+		SpecialHeartObject specialHeart = other.GetComponent<SpecialHeartObject>();
+		if(other.tag.Equals("Heart")) {
+			LevelManager.Instance.HeartCollected();
+			Destroy(other.gameObject);
+		} else if(costume != null) {
+			// Fall wears the costume: it stays, as FallLevelComplete reads it later
+			LevelManager.Instance.CostumeCollected(costume);
+			costume.transform.parent = transform;
+			costume.transform.localPosition = costume.m_localPosition;
+		} else if(specialHeart != null) {
+			LevelManager.Instance.SpecialHeartCollected(specialHeart.m_type.ToString());
+			Destroy(other.gameObject);
+		} else if(other.tag.Equals("Exit")) {
+			LevelManager.Instance.ExitReached();
+		} else if(other.tag.Equals("Spikes") || other.tag.Equals("Enemy")) {
+			LevelManager.Instance.Kill(gameObject);
+		}
+	}
+
+	void OnTriggerExit2D(Collider2D other) {
+		if(other.tag.Equals("Exit"))
+			LevelManager.Instance.ExitLeft();
+	}
+
 	public void DisableInput(bool disable) {
 		m_inputDisabled = disable;
 	}
