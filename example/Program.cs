@@ -123,10 +123,11 @@ public static class Program
 		if (target == null)
 			throw new ArgumentException("Nothing answers " + name + "." + methodName);
 		MethodInfo method = target.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		ParameterInfo[] parameters = method.GetParameters();
 		// a component parameter (a touch's collider, a costume) is the object's component of that type
-		if (value is GameObject && typeof(Component).IsAssignableFrom(method.GetParameters()[0].ParameterType))
-			value = ((GameObject)value).GetComponent(method.GetParameters()[0].ParameterType);
-		method.Invoke(target, value == null ? new object[method.GetParameters().Length] : new[] { value });
+		if (value is GameObject && typeof(Component).IsAssignableFrom(parameters[0].ParameterType))
+			value = ((GameObject)value).GetComponent(parameters[0].ParameterType);
+		method.Invoke(target, value == null ? new object[parameters.Length] : new[] { value });
 	}
 
 	// The component of that type, on an active object first, else on an inactive one
