@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -96,23 +97,34 @@ public class LevelTests : GameTest
 		Assert.True(Printed("Flurry: Level Complete {World=1, Level=6, Hearts=2}") && Printed("Game data saved successfully!"));
 	}
 
+	// On a phone whose numbers take a decimal comma: the level's fractions (respawn 2.5 s, costume at 0.1,0.3) still read right
 	[Fact]
 	public void FallDiesOnSpikesAndAnEnemyADynamicBlockLandsOnComesBack()
 	{
-		Save.SetInt("LastLevelOpenedWorld_1", 6);
-		ToLevelSelection();
-		Play(6);
-		GameObject enemy = GameObject.Find("Enemy");
-		Run("call Enemy.OnTriggerEnter2D DynamicBlock(Clone)");
-		Assert.False(enemy.activeSelf);
-		Assert.Equal(1, Save.GetInt("EnemiesKilled", 0));
-		Assert.True(Printed("OnAchievementReportCompleted(ENEMIES_KILLED_1, 5, True)"));
-		Run("wait 3.1");
-		Assert.True(enemy.activeSelf);
-		Assert.True((enemy.transform.parent.position - enemy.transform.position).magnitude < 0.2f);
-		Run("call Fall.OnTriggerEnter2D Spike(Clone)", "wait 1.1");
-		Assert.Equal(1, Save.GetTotalDeaths());
-		Assert.Equal(2, Host.Output.FindAll(line => line == "Scene loaded: Level").Count);
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("it-IT");
+		try
+		{
+			Save.SetInt("LastLevelOpenedWorld_1", 6);
+			ToLevelSelection();
+			Play(6);
+			Assert.Equal(new Vector3(0.1f, 0.3f, 0), Find<DecorativeObject>("Costume(Clone)").m_localPosition);
+			GameObject enemy = GameObject.Find("Enemy");
+			Run("call Enemy.OnTriggerEnter2D DynamicBlock(Clone)");
+			Assert.False(enemy.activeSelf);
+			Assert.Equal(1, Save.GetInt("EnemiesKilled", 0));
+			Assert.True(Printed("OnAchievementReportCompleted(ENEMIES_KILLED_1, 5, True)"));
+			Run("wait 2.6");
+			Assert.True(enemy.activeSelf);
+			Assert.True((enemy.transform.parent.position - enemy.transform.position).magnitude < 0.2f);
+			Run("call Fall.OnTriggerEnter2D Spike(Clone)", "wait 1.1");
+			Assert.Equal(1, Save.GetTotalDeaths());
+			Assert.Equal(2, Host.Output.FindAll(line => line == "Scene loaded: Level").Count);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]
@@ -162,6 +174,7 @@ public class LevelTests : GameTest
 		LevelManager.Instance.Kill(Fall.Instance.gameObject);
 		Run("wait 3");
 		Assert.True(Shows("Score \"2\"") && Shows("Record \"2\"") && Shows("RetryButton") && Shows("LevelSelectionButton"));
+		Assert.True(Find<ParticleSystem>("HeartParticles").isPlaying);
 		Assert.True(Social.Scores.ContainsValue(2));
 		Run("call LevelCompleteSurvival.RetryLevel", "wait 2", "call Fall.OnTriggerEnter2D Heart(Clone)");
 		LevelManager.Instance.Kill(Fall.Instance.gameObject);
@@ -200,6 +213,20 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
+	public void AReportThatFailsStaysPendingUntilTheNextSignIn()
+	{
+		ToLevelSelection();
+		Social.localUser.authenticated = false;
+		Play(1);
+		Complete(2);
+		Assert.True(Printed("OnAchievementReportCompleted(HEARTS_COLLECTED_1, 4, False)"));
+		Assert.Contains("id = \"HEARTS_COLLECTED_1\" progress = \"4\" synced = \"False\"", Encryptor.Decrypt(File.ReadAllText(Achievements)));
+		Run("call LoaderManager.LoadMainMenu", "wait 1");
+		Assert.True(Printed("OnAchievementReportCompleted(HEARTS_COLLECTED_1, 4, True)"));
+		Assert.Contains("id = \"HEARTS_COLLECTED_1\" progress = \"4\" synced = \"True\"", Encryptor.Decrypt(File.ReadAllText(Achievements)));
+	}
+
+	[Fact]
 	public void ASecondWorldIsLockedUntilTwentyHeartsOpenIt()
 	{
 		for (int i = 1; i <= 6; i++)
@@ -233,6 +260,7 @@ public class LevelTests : GameTest
 		Complete(3);
 		Run("call LevelComplete.LoadLevelSelection", "wait 2");
 		Assert.Equal(3, Save.GetInt("World_1_Level_1_Hearts", 0));
+		Assert.Equal(4, Save.GetInt("TotalHeartsCollected", 0));
 		Assert.True(Open("Level3") && !Open("Level4") && Shows("TotalHearts \"4\"") && Shows("Heart3 sprite=heart"));
 	}
 

@@ -49,6 +49,8 @@ public class StartTests : GameTest
 		Assert.Contains("ConfirmationPopup (scale 0)", Screen);
 		Run("key Escape", "wait 1");
 		Assert.False(Shows("Settings"));
+		Run("call MainMenu.Credits", "wait 1", "key Escape", "wait 1");
+		Assert.False(Shows("Credits") || Shows("BackButton"));
 		Assert.False(Host.QuitRequested);
 		Run("key Escape");
 		Assert.True(Host.QuitRequested);

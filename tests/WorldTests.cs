@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -13,14 +14,14 @@ public class WorldTests : GameTest, IDisposable
 
 	static DataLoader Save { get { return DataLoader.Instance; } }
 
-	// The game server stand-in on a free loopback port, which WWW reaches through WWW_HOSTS
-	void Serve()
+	// The game server stand-in on a free loopback port, which WWW reaches through WWW_HOSTS; its data, or that folder's
+	void Serve(string data = null)
 	{
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
 		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 		probe.Stop();
-		m_server = GameServer.Start(port, Path.Combine(AppContext.BaseDirectory, "data"));
+		m_server = GameServer.Start(port, data ?? Path.Combine(AppContext.BaseDirectory, "data"));
 		Environment.SetEnvironmentVariable("WWW_HOSTS", "appservice.example=127.0.0.1:" + port);
 	}
 
@@ -162,6 +163,21 @@ public class WorldTests : GameTest, IDisposable
 		Assert.True(Shows("TotalHearts \"28\""));
 		Run("press WorldSocial", "release WorldSocial", "wait 1");
 		Assert.True(Shows("TotalHeartsLabel \"28\"") && Shown("Level3") == "closed");
+	}
+
+	[Fact]
+	public void AFetchedLevelWithoutACostumeIsStillBuilt()
+	{
+		string data = Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "server")).FullName;
+		foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "data")))
+			File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
+		string level = Path.Combine(data, "level_1001.xml");
+		File.WriteAllText(level, Regex.Replace(File.ReadAllText(level), "<costume.*</costume>", ""));
+		Serve(data);
+		Save.SetBool("SocialPopupShown", true);
+		Enter("Social");
+		Run("call Level1.LoadLevel", "wait 2");
+		Assert.True(Shows("Fall(Clone) sprite=fall") && !Screen.Contains("Costume(Clone)"));
 	}
 
 	[Fact]

@@ -128,7 +128,7 @@ public class LevelCompleteSurvival : Transitioner
 		
 		iTween.ScaleTo(m_fallBalloon, ht);
 
-		yield return new WaitForSeconds(0.25f);
+		yield return StartCoroutine(TimeUtility.WaitForSecondsRealtime(0.25f));
 
 		m_hearthParticles.emissionRate						= Mathf.Max(1, LevelManager.Instance.HeartsCollected * 2);
 		m_hearthParticles.Play();

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 using System.Xml;
 
 public class FetchLevelDataRealtime : MonoBehaviour
@@ -74,7 +75,7 @@ public class FetchLevelDataRealtime : MonoBehaviour
         XmlNode enemiesBlock = xml.SelectSingleNode("/level/enemies");
         XmlNode positionBlock = xml.SelectSingleNode("/level/character");
 
-        string costumeQuoteString = "COSTUME_" + costumeBlock.Attributes["name"].InnerText.ToUpper() + "_QUOTE";
+        string costumeQuoteString = costumeBlock != null ? "COSTUME_" + costumeBlock.Attributes["name"].InnerText.ToUpper() + "_QUOTE" : string.Empty;
         
         // Normal canvas blocks
         if (normalCanvasBlocks != null) {
@@ -228,9 +229,9 @@ public class FetchLevelDataRealtime : MonoBehaviour
                 GameObject enemyObj = Instantiate(this.enemy) as GameObject;
                 enemyObj.transform.position = enemyPosition;
                 enemyObj.transform.parent = enemies.transform;
-                enemyObj.GetComponent<EnemySpawner>().m_respawnTime = float.Parse(enemiesBlock.Attributes["respawntime"].InnerText);
+                enemyObj.GetComponent<EnemySpawner>().m_respawnTime = float.Parse(enemiesBlock.Attributes["respawntime"].InnerText, CultureInfo.InvariantCulture);
                 enemyObj.GetComponent<EnemySpawner>().m_spawnPosition = enemyPosition;
-                enemyObj.transform.GetChild(0).GetComponent<Enemy>().m_speed = enemiesBlock.Attributes["speed"] != null ? float.Parse(enemiesBlock.Attributes["speed"].InnerText) : 1f;
+                enemyObj.transform.GetChild(0).GetComponent<Enemy>().m_speed = enemiesBlock.Attributes["speed"] != null ? float.Parse(enemiesBlock.Attributes["speed"].InnerText, CultureInfo.InvariantCulture) : 1f;
             }
         }
 
@@ -273,7 +274,7 @@ public class FetchLevelDataRealtime : MonoBehaviour
             decorativeObject.m_name = costumeBlock.Attributes["name"].InnerText;
             costumeObject.GetComponent<SpriteRenderer>().sprite = decorativeObject.m_sprites.Find(s => s.name.Equals((costumeBlock.Attributes["name"].InnerText))).sprite;
             string[] relativePosition = costumeBlock.Attributes["pos"].InnerText.Split(',');
-            decorativeObject.m_localPosition = new Vector3(float.Parse(relativePosition[0]), float.Parse(relativePosition[1]), 0f);
+            decorativeObject.m_localPosition = new Vector3(float.Parse(relativePosition[0], CultureInfo.InvariantCulture), float.Parse(relativePosition[1], CultureInfo.InvariantCulture), 0f);
             decorativeObject.m_localPositionUI = (Vector3) decorativeObject.m_sprites.Find(s => s.sprite.Equals(costumeObject.GetComponent<SpriteRenderer>().sprite)).positionUI;
 
             costumeObject.transform.position = costumeObjectPosition;

@@ -101,7 +101,7 @@ public class MainMenu : MonoBehaviour {
 		if (key == KeyCode.Escape) {
 			if (m_settings.m_confirmationPopup.transform.localScale.x > 0.1f) {
 				m_settings.HideConfirmationPopup();
-			} else if (m_settings.gameObject.activeSelf || m_loveStore.gameObject.activeSelf) {
+			} else if (m_settings.gameObject.activeSelf || m_loveStore.gameObject.activeSelf || m_webStore.gameObject.activeSelf || m_credits.gameObject.activeSelf) {
 				BackButton();
 			} else {
 				Application.Quit();
@@ -221,6 +221,8 @@ public class MainMenu : MonoBehaviour {
 		
 		args["y"] = -270;
 		iTween.MoveTo(m_buttonsBox, args);
+		
+		m_zalreliaButton.SetActive(true);
 		
 		m_backButton.SetActive(false);
 	}

@@ -96,6 +96,7 @@ public class SocialPlatform : MonoBehaviour
 		
 		achievement_data.progress = progress;
 		achievement_data.synced = false;
+		m_achievementPendingList.Remove(achievement_data);
 		m_achievementPendingList.Add(achievement_data);
 
 		ReportProgress(platformId, progress);
@@ -219,9 +220,17 @@ public class SocialPlatform : MonoBehaviour
 			return;
 		}
 		
-		m_achievementData.Find(delegate(SocialPlatform.AchievementDataHolder achi) { return achi.id.Equals(ad.id); }).synced = true;
-		
-		m_achievementPendingList.RemoveAt(m_achievementPendingList.Count - 1);
+		if(success)
+		{
+			SocialPlatform.AchievementDataHolder achievement_data = m_achievementData.Find(delegate(SocialPlatform.AchievementDataHolder achi) { return achi.id.Equals(ad.id); });
+			
+			if(achievement_data != null)
+			{
+				achievement_data.synced = true;
+			}
+			
+			m_achievementPendingList.RemoveAt(m_achievementPendingList.Count - 1);
+		}
 		
 		Debug.Log("SocialPlatform::OnAchievementReportCompleted(" + ad.id + ", " + ad.progress + ", " + success  + ")");
 		
@@ -376,6 +385,7 @@ public class SocialPlatform : MonoBehaviour
 		catch 
 		{
 			Debug.Log ("Achievement data saving failed!");
+			return;
 		} 
 
 		try
@@ -391,6 +401,7 @@ public class SocialPlatform : MonoBehaviour
 	protected void LoadSavedData(bool backup = false)
 	{
 		m_achievementData.Clear();
+		m_achievementPendingList.Clear();
 		
 		string fileName = backup ? "AchievementData_backup.xml" : "AchievementData.xml";
 

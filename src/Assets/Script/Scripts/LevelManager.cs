@@ -336,11 +336,12 @@ public class LevelManager : MonoBehaviour {
 			if(Globals.s_levelWorldIndex >= DataLoader.Instance.GetInt("LastLevelOpenedWorld_"+Globals.CurrentWorld, 1)) {
 				DataLoader.Instance.SetInt("LastLevelOpenedWorld_"+Globals.CurrentWorld, Globals.s_levelWorldIndex+1);
 			}
-			if(HeartsCollected > DataLoader.Instance.GetInt("World_"+Globals.CurrentWorld+"_Level_"+Globals.s_levelWorldIndex+"_Hearts", 0)) {
+			int bestHearts = DataLoader.Instance.GetInt("World_"+Globals.CurrentWorld+"_Level_"+Globals.s_levelWorldIndex+"_Hearts", 0);
+			if(HeartsCollected > bestHearts) {
 				DataLoader.Instance.SetInt("World_"+Globals.CurrentWorld+"_Level_"+Globals.s_levelWorldIndex+"_Hearts", HeartsCollected);
 
 				int totalHearts = DataLoader.Instance.GetInt("TotalHeartsCollected", 0);
-				totalHearts += HeartsCollected;
+				totalHearts += HeartsCollected - bestHearts;
 				DataLoader.Instance.SetInt("TotalHeartsCollected", totalHearts);
 				
 				if(SocialPlatform.Instance.IsAvailable)

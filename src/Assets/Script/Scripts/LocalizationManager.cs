@@ -98,10 +98,12 @@ public class LocalizationManager : MonoBehaviour {
 		string systemCountry = "EN";
 		Language language = Language.English;
 		
+#if UNITY_ANDROID
 		AndroidJavaClass locale = new AndroidJavaClass ("java/util/Locale");
 			AndroidJavaObject defaultLocale = locale.CallStatic<AndroidJavaObject>("getDefault");    
 			systemCountry = defaultLocale.Call<string>("getCountry");
 			systemLanguage = defaultLocale.Call<string>("getLanguage");
+#endif
 		
 		switch(systemLanguage) {
 		case "en":
