@@ -1,6 +1,7 @@
 // Runs the game from the start as the program does, in a temporary save folder, one test at a time.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -39,6 +40,21 @@ public abstract class GameTest : IDisposable
 		for (int i = 0; i < hearts; i++)
 			Run("call Fall.OnTriggerEnter2D Heart(Clone)");
 		Run("call Fall.OnTriggerEnter2D Costume(Clone)", "call Fall.OnTriggerEnter2D Exit(Clone)", "wait 2");
+	}
+
+	// That part of a test on a phone set to Italian: its texts, and numbers written with a decimal comma
+	protected static void OnAnItalianPhone(Action part)
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("it-IT");
+		try
+		{
+			part();
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	protected static string Screen { get { return Program.Show(); } }

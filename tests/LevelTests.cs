@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -101,9 +100,7 @@ public class LevelTests : GameTest
 	[Fact]
 	public void FallDiesOnSpikesAndAnEnemyADynamicBlockLandsOnComesBack()
 	{
-		CultureInfo culture = CultureInfo.CurrentCulture;
-		CultureInfo.CurrentCulture = new CultureInfo("it-IT");
-		try
+		OnAnItalianPhone(() =>
 		{
 			Save.SetInt("LastLevelOpenedWorld_1", 6);
 			ToLevelSelection();
@@ -120,11 +117,7 @@ public class LevelTests : GameTest
 			Run("call Fall.OnTriggerEnter2D Spike(Clone)", "wait 1.1");
 			Assert.Equal(1, Save.GetTotalDeaths());
 			Assert.Equal(2, Host.Output.FindAll(line => line == "Scene loaded: Level").Count);
-		}
-		finally
-		{
-			CultureInfo.CurrentCulture = culture;
-		}
+		});
 	}
 
 	[Fact]

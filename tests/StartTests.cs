@@ -1,4 +1,3 @@
-using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -154,9 +153,7 @@ public class StartTests : GameTest
 	[Fact]
 	public void TextsFollowTheSystemLanguageAndFallBackToEnglish()
 	{
-		CultureInfo culture = CultureInfo.CurrentCulture;
-		CultureInfo.CurrentCulture = new CultureInfo("it-IT");
-		try
+		OnAnItalianPhone(() =>
 		{
 			Run("wait 2.5");
 			Assert.Contains("PlayLabel \"Gioca\"", Screen);
@@ -166,11 +163,7 @@ public class StartTests : GameTest
 			Assert.Equal("Play", LocalizationManager.Instance.GetLocalizedText("UI_PLAY"));
 			LocalizationManager.Instance.GetLocalizedQuote("COSTUME_PIRATE_QUOTE", out english, out author);
 			Assert.NotEqual(quote, english);
-		}
-		finally
-		{
-			CultureInfo.CurrentCulture = culture;
-		}
+		});
 	}
 
 	[Fact]
