@@ -41,13 +41,13 @@ public static partial class Scenes
 		grid.AddComponent<UICenterOnChild>();
 		WorldButton<WorldSelectionButton>("World1", grid, 1);
 		WorldButton<WorldSelectionButton>("World2", grid, 2);
-		HardcoreWorldSelectionButton hardcore = WorldButton<HardcoreWorldSelectionButton>("WorldHardcore", grid, 99);
+		HardcoreWorldSelectionButton hardcore = WorldButton<HardcoreWorldSelectionButton>("WorldHardcore", grid, Globals.HARDCORE_WORLD_ID);
 		Set(hardcore, "m_highscoreLabel", Label("Highscore", hardcore.gameObject));
-		SurvivalWorldSelectionButton survival = WorldButton<SurvivalWorldSelectionButton>("WorldSurvival", grid, 100);
+		SurvivalWorldSelectionButton survival = WorldButton<SurvivalWorldSelectionButton>("WorldSurvival", grid, Globals.SURVIVAL_WORLD_ID);
 		Set(survival, "m_highscoreLabel", Label("Highscore", survival.gameObject));
-		WorldButton<SocialWorldSelectionButton>("WorldSocial", grid, 101);
-		WorldButton<ChristmasWorldSelectionButton>("WorldChristmas", grid, 102);
-		WorldButton<TreasureWorldSelectionButton>("WorldTreasure", grid, 103);
+		WorldButton<SocialWorldSelectionButton>("WorldSocial", grid, Globals.SOCIAL_WORLD_ID);
+		WorldButton<ChristmasWorldSelectionButton>("WorldChristmas", grid, Globals.CHRISTMAS_WORLD_ID);
+		WorldButton<TreasureWorldSelectionButton>("WorldTreasure", grid, Globals.TREASURE_WORLD_ID);
 		WorldButton<LoveCardsWorldSelectionButton>("WorldLoveCards", grid, 104);
 		Add<WorldMenu>(worlds, "m_grid", worldGrid);
 

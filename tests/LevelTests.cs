@@ -57,7 +57,7 @@ public class LevelTests : GameTest
 		Save.SetBool("IAP_HardcoreWorld", true);
 		Run("key Escape", "wait 1", "press WorldHardcore", "release WorldHardcore", "wait 1");
 		Assert.Equal(18, Active<LevelSelectionButton>());
-		Assert.Equal(99, Globals.CurrentWorld);
+		Assert.Equal(Globals.HARDCORE_WORLD_ID, Globals.CurrentWorld);
 		Run("key Escape", "wait 1", "press WorldSocial", "release WorldSocial", "wait 1");
 		Assert.True(Shows("SocialPopup"));
 		Run("call SocialPopup.Hide", "press WorldSurvival", "release WorldSurvival", "wait 1");

@@ -84,7 +84,7 @@ public class WorldTests : GameTest, IDisposable
 			Assert.True(Shown("Level" + i) == "" && Shows("LevelLabel \"" + i + "\""));
 		Assert.False(Shows("Countdown sprite=countdown"));
 		Run("call Level3.LoadLevel", "wait 2");
-		Assert.Equal(102, Globals.CurrentWorld);
+		Assert.Equal(Globals.CHRISTMAS_WORLD_ID, Globals.CurrentWorld);
 		Assert.True(Printed("Loading Level_2 from Resources") && Shows("Costume(Clone) sprite=Santa"));
 	}
 
@@ -96,7 +96,7 @@ public class WorldTests : GameTest, IDisposable
 		Assert.True(Shows("Decoration sprite=treasure_ruby") && Shows("Decoration sprite=treasure_emerald") && Shows("Decoration sprite=treasure_sapphire"));
 		Assert.Equal(new[] { "closed", "", "closed" }, new[] { Shown("Level1"), Shown("Level2"), Shown("Level3") });
 		Run("call Level2.LoadLevel", "wait 2");
-		Assert.Equal(103, Globals.CurrentWorld);
+		Assert.Equal(Globals.TREASURE_WORLD_ID, Globals.CurrentWorld);
 		Assert.True(Printed("Loading Level_11 from Resources") && Shows("Costume(Clone) sprite=Cowboy"));
 	}
 

@@ -213,7 +213,7 @@ public class LevelComplete : Transitioner
 		{
 			LevelData data									= null;
 
-			if (Globals.CurrentWorld == 99)
+			if (Globals.CurrentWorld == Globals.HARDCORE_WORLD_ID)
 			{
 				data										= Globals.HardcoreLevels[nextLevelIndex];
 			}

@@ -68,22 +68,22 @@ public class FallLevelComplete : MonoBehaviour
 		int nextLevelIndex									= -1;
 		DecorativeObject.SpriteObject sprite				= null;
 
-		if (Globals.CurrentWorld == 99)
+		if (Globals.CurrentWorld == Globals.HARDCORE_WORLD_ID)
 		{
 			nextLevelIndex									= Globals.s_levelWorldIndex % Globals.HardcoreLevels.Count;
 			sprite											= DecorativeObject.Instance.m_sprites.Find(s => s.name.Equals(Globals.HardcoreLevels[nextLevelIndex].costume));
 		}
-		else if (Globals.CurrentWorld == 102)
+		else if (Globals.CurrentWorld == Globals.CHRISTMAS_WORLD_ID)
 		{
 			nextLevelIndex									= Globals.s_levelWorldIndex % Globals.ChristmasLevels.Count;
 			sprite											= DecorativeObject.Instance.m_sprites.Find(s => s.name.Equals(Globals.ChristmasLevels[nextLevelIndex].costume));
 		}
-		else if (Globals.CurrentWorld == 103)
+		else if (Globals.CurrentWorld == Globals.TREASURE_WORLD_ID)
 		{
 			nextLevelIndex									= Globals.s_levelWorldIndex % Globals.TreasureLevels.Count;
 			sprite											= DecorativeObject.Instance.m_sprites.Find(s => s.name.Equals(Globals.TreasureLevels[nextLevelIndex].costume));
 		}
-        else if (Globals.CurrentWorld == 101)
+        else if (Globals.CurrentWorld == Globals.SOCIAL_WORLD_ID)
         {
 			nextLevelIndex									= (Globals.s_levelWorldIndex + 1) % Globals.SocialLevels.Count;
 			sprite											= DecorativeObject.Instance.m_sprites.Find(s => s.name.Equals(Globals.SocialLevels[nextLevelIndex].costume));

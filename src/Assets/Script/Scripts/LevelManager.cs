@@ -25,19 +25,19 @@ public class LevelManager : MonoBehaviour {
 	}
 
 	public bool IsChristmasWorld {
-		get { return Globals.CurrentWorld == 102; }
+		get { return Globals.CurrentWorld == Globals.CHRISTMAS_WORLD_ID; }
 	}
 	
 	public bool IsTreasureWorld {
-		get { return Globals.CurrentWorld == 103; }
+		get { return Globals.CurrentWorld == Globals.TREASURE_WORLD_ID; }
 	}
 	
 	public bool IsSocialWorld {
-		get { return Globals.CurrentWorld == 101; }
+		get { return Globals.CurrentWorld == Globals.SOCIAL_WORLD_ID; }
 	}
 
 	public bool IsSurvivalMode {
-		get { return Globals.CurrentWorld == 100; }
+		get { return Globals.CurrentWorld == Globals.SURVIVAL_WORLD_ID; }
 	}
 
 	public bool IsPaused {
