@@ -4,7 +4,7 @@ public class GooglePlayGameCenter : SocialPlatform
 {
 	protected override void Awake()
 	{
-		m_activePlatform = SocialPlatform.Platform.GooglePlay;
+		m_activePlatform = Platform.GooglePlay;
 		base.Awake();
 	}
 	

@@ -26,10 +26,10 @@ public class SocialPlatform : MonoBehaviour
 	
 	public class SocialDataHolder
 	{
-		public SocialPlatform.Platform platform;
+		public Platform platform;
 		public string platformId;
 	};
-	protected SocialPlatform.Platform m_activePlatform;
+	protected Platform m_activePlatform;
 
 	// Singleton Instance
 	private static SocialPlatform _instance = null;
@@ -46,10 +46,10 @@ public class SocialPlatform : MonoBehaviour
 		}
 	}
 
-	protected Dictionary<string, SocialPlatform.SocialDataHolder> m_socialAchievementDataDictionary = new Dictionary<string, SocialPlatform.SocialDataHolder>();
-	protected Dictionary<string, SocialPlatform.SocialDataHolder> m_socialLeaderboardDataDictionary = new Dictionary<string, SocialPlatform.SocialDataHolder>();
-	protected List<SocialPlatform.AchievementDataHolder> m_achievementData = new List<SocialPlatform.AchievementDataHolder>();
-	protected List<SocialPlatform.AchievementDataHolder> m_achievementPendingList = new List<SocialPlatform.AchievementDataHolder>();
+	protected Dictionary<string, SocialDataHolder> m_socialAchievementDataDictionary = new Dictionary<string, SocialDataHolder>();
+	protected Dictionary<string, SocialDataHolder> m_socialLeaderboardDataDictionary = new Dictionary<string, SocialDataHolder>();
+	protected List<AchievementDataHolder> m_achievementData = new List<AchievementDataHolder>();
+	protected List<AchievementDataHolder> m_achievementPendingList = new List<AchievementDataHolder>();
 	
 	public virtual bool IsAvailable { get { return false; } }
 	
@@ -85,11 +85,11 @@ public class SocialPlatform : MonoBehaviour
 			return;
 		}
 		
-		SocialPlatform.AchievementDataHolder achievement_data = m_achievementData.Find(delegate(SocialPlatform.AchievementDataHolder achi) { return achi.id.Equals(id); });
+		AchievementDataHolder achievement_data = m_achievementData.Find(delegate(AchievementDataHolder achi) { return achi.id.Equals(id); });
 			
 		if(achievement_data == null)
 		{
-			achievement_data = new SocialPlatform.AchievementDataHolder();
+			achievement_data = new AchievementDataHolder();
 			achievement_data.id = id;
 			m_achievementData.Add(achievement_data);
 		}
@@ -116,7 +116,7 @@ public class SocialPlatform : MonoBehaviour
 	{
 		Debug.Log("SocialPlatform::ReportOutOfSyncAchievements()");
 		
-		List<SocialPlatform.AchievementDataHolder> achievements = new List<SocialPlatform.AchievementDataHolder>(m_achievementPendingList);
+		List<AchievementDataHolder> achievements = new List<AchievementDataHolder>(m_achievementPendingList);
 		
 		foreach(var achievement in achievements)
 		{
@@ -135,7 +135,7 @@ public class SocialPlatform : MonoBehaviour
 	
 	protected bool IsAchieved(string id)
 	{
-		SocialPlatform.AchievementDataHolder achievement_data = m_achievementData.Find(delegate(SocialPlatform.AchievementDataHolder achi) { return achi.id.Equals(id); });
+		AchievementDataHolder achievement_data = m_achievementData.Find(delegate(AchievementDataHolder achi) { return achi.id.Equals(id); });
 
 		if(achievement_data == null)
 		{
@@ -168,11 +168,11 @@ public class SocialPlatform : MonoBehaviour
 		}
 		else
 		{
-			UnityEngine.Object.Destroy(this.gameObject);
+			Destroy(gameObject);
 			return;
 		}
 		
-		UnityEngine.Object.DontDestroyOnLoad(this.gameObject);
+		DontDestroyOnLoad(gameObject);
 
 		LoadSocialPlatformData();
 		LoadSavedData(false);
@@ -193,9 +193,9 @@ public class SocialPlatform : MonoBehaviour
 			ReportOutOfSyncAchievements();
 		}
 
-		if(SocialPlatform.onAuthenticationSucceeded != null)
+		if(onAuthenticationSucceeded != null)
 		{
-			SocialPlatform.onAuthenticationSucceeded(success);
+			onAuthenticationSucceeded(success);
 		}
 
 		Debug.Log("SocialPlatform::OnAuthenticationCompleted(" + success + ")");
@@ -213,7 +213,7 @@ public class SocialPlatform : MonoBehaviour
 	
 	protected void OnAchievementReportCompleted(bool success)
 	{
-		SocialPlatform.AchievementDataHolder ad = m_achievementPendingList[m_achievementPendingList.Count - 1];
+		AchievementDataHolder ad = m_achievementPendingList[m_achievementPendingList.Count - 1];
 		
 		if(ad == null)
 		{
@@ -222,7 +222,7 @@ public class SocialPlatform : MonoBehaviour
 		
 		if(success)
 		{
-			SocialPlatform.AchievementDataHolder achievement_data = m_achievementData.Find(delegate(SocialPlatform.AchievementDataHolder achi) { return achi.id.Equals(ad.id); });
+			AchievementDataHolder achievement_data = m_achievementData.Find(delegate(AchievementDataHolder achi) { return achi.id.Equals(ad.id); });
 			
 			if(achievement_data != null)
 			{
@@ -248,7 +248,7 @@ public class SocialPlatform : MonoBehaviour
 
 		foreach(UnityEngine.SocialPlatforms.IAchievement achievement in achievements)
 		{
-			SocialPlatform.AchievementDataHolder dataHolder = new SocialPlatform.AchievementDataHolder();
+			AchievementDataHolder dataHolder = new AchievementDataHolder();
 			
 			dataHolder.id = achievement.id;
 			dataHolder.progress = (float)achievement.percentCompleted;
@@ -280,28 +280,28 @@ public class SocialPlatform : MonoBehaviour
 		
 		foreach(XmlNode bNode in bNodes)
 		{ 
-			var newAchievement = new SocialPlatform.SocialDataHolder();
+			var newAchievement = new SocialDataHolder();
 			
 			foreach(XmlNode platform in bNode.ChildNodes)
 			{						
-				SocialPlatform.Platform platformType;
+				Platform platformType;
 				
 				switch(platform.Name)
 				{
 					case "game_center":
-						platformType = SocialPlatform.Platform.GameCenter;
+						platformType = Platform.GameCenter;
 						break;
 						
 					case "google_play":
-						platformType = SocialPlatform.Platform.GooglePlay;
+						platformType = Platform.GooglePlay;
 						break;
 						
 					case "game_circle":
-						platformType = SocialPlatform.Platform.GameCircle;
+						platformType = Platform.GameCircle;
 						break;
 
 					default:
-						platformType = SocialPlatform.Platform.Unknown;
+						platformType = Platform.Unknown;
 						break;						
 				}
 				
@@ -317,28 +317,28 @@ public class SocialPlatform : MonoBehaviour
 		
 		foreach(XmlNode lNode in lNodes)
 		{ 
-			var newLeaderboard = new SocialPlatform.SocialDataHolder();
+			var newLeaderboard = new SocialDataHolder();
 			
 			foreach(XmlNode platform in lNode.ChildNodes)
 			{						
-				SocialPlatform.Platform platformType;
+				Platform platformType;
 				
 				switch(platform.Name)
 				{
 					case "game_center":
-						platformType = SocialPlatform.Platform.GameCenter;
+						platformType = Platform.GameCenter;
 						break;
 						
 					case "google_play":
-						platformType = SocialPlatform.Platform.GooglePlay;
+						platformType = Platform.GooglePlay;
 						break;
 						
 					case "game_circle":
-						platformType = SocialPlatform.Platform.GameCircle;
+						platformType = Platform.GameCircle;
 						break;
 
 					default:
-						platformType = SocialPlatform.Platform.Unknown;
+						platformType = Platform.Unknown;
 						break;						
 				}
 				
@@ -421,7 +421,7 @@ public class SocialPlatform : MonoBehaviour
 					
 					foreach(XmlNode node in nodes)
 					{
-						SocialPlatform.AchievementDataHolder data = new SocialPlatform.AchievementDataHolder();
+						AchievementDataHolder data = new AchievementDataHolder();
 						
 						data.id = node.Attributes["id"].InnerText;
 						data.progress = float.Parse(node.Attributes["progress"].InnerText);
