@@ -67,9 +67,8 @@ public class ChristmasLevelSelectionButton : MonoBehaviour
 		{
 			DecorativeObject.SpriteObject so = DecorativeObject.Instance.m_sprites.Find(delegate(DecorativeObject.SpriteObject so0) { return so0.name.Equals(ld.costume); });
 			m_costumeSprite.sprite2D = so.sprite;
-			Vector3 pos = (Vector3)(so.positionUI);
 			
-			m_costumeSprite.transform.localPosition = pos;
+			m_costumeSprite.transform.localPosition = so.positionUI;
 			m_costumeSprite.gameObject.SetActive(true);
 		}
 

@@ -275,7 +275,7 @@ public class FetchLevelDataRealtime : MonoBehaviour
             costumeObject.GetComponent<SpriteRenderer>().sprite = decorativeObject.m_sprites.Find(s => s.name.Equals((costumeBlock.Attributes["name"].InnerText))).sprite;
             string[] relativePosition = costumeBlock.Attributes["pos"].InnerText.Split(',');
             decorativeObject.m_localPosition = new Vector3(float.Parse(relativePosition[0], CultureInfo.InvariantCulture), float.Parse(relativePosition[1], CultureInfo.InvariantCulture), 0f);
-            decorativeObject.m_localPositionUI = (Vector3) decorativeObject.m_sprites.Find(s => s.sprite.Equals(costumeObject.GetComponent<SpriteRenderer>().sprite)).positionUI;
+            decorativeObject.m_localPositionUI = decorativeObject.m_sprites.Find(s => s.sprite.Equals(costumeObject.GetComponent<SpriteRenderer>().sprite)).positionUI;
 
             costumeObject.transform.position = costumeObjectPosition;
             costumeObject.transform.parent = worldObj.transform;

@@ -2,9 +2,6 @@ using UnityEngine;
 
 public class GameCamera : MonoBehaviour
 {
-    public GameCamera() {
-    }
-
     public void Fade() {
     }
 }

@@ -61,9 +61,8 @@ public class FallLevelComplete : MonoBehaviour
 	public void Reset()
 	{
 		m_costume.GetComponent<UI2DSprite>().sprite2D		= DecorativeObject.Instance.Sprite;
-		Vector3 pos											= DecorativeObject.Instance.m_localPositionUI;
 		
-		m_costume.transform.localPosition					= pos;
+		m_costume.transform.localPosition					= DecorativeObject.Instance.m_localPositionUI;
 
 		int nextLevelIndex									= -1;
 		DecorativeObject.SpriteObject sprite				= null;

@@ -59,8 +59,7 @@ public class LevelSelectionButton : MonoBehaviour
             m_costumeSprite.sprite2D = so.sprite;
 
             // position costume
-            Vector3 position = so.positionUI;
-            m_costumeSprite.transform.localPosition = position;
+            m_costumeSprite.transform.localPosition = so.positionUI;
             
             m_costumeSprite.gameObject.SetActive(true);
 		}

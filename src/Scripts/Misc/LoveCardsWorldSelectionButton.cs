@@ -4,8 +4,6 @@ public class LoveCardsWorldSelectionButton : WorldSelectionButton
 {
 	public override void Setup()
 	{
-		int levelCount = Globals.ChristmasLevels.FindAll(ld => ld.worldId == m_worldNumber).Count;
-
 		m_nameLabel.text = LocalizationManager.Instance.GetLocalizedText("UI_LEVELSELECTION_LOVECARDSWORLD");
 
 		m_collectedHeartsLabel.gameObject.SetActive(false);

@@ -48,8 +48,7 @@ public class SocialLevelSelectionButton : MonoBehaviour {
 			});
 			
 			m_costumeSprite.sprite2D = so.sprite;
-			Vector3 pos = so.positionUI;
-			m_costumeSprite.transform.localPosition = pos;
+			m_costumeSprite.transform.localPosition = so.positionUI;
 			
 			m_costumeSprite.gameObject.SetActive(true);
 		}

@@ -4,9 +4,9 @@ public class SocialPlatformProxy : Object
 {
 	public static void CheckForHeartsAchievement(int hearts)
 	{
-		SocialPlatform.Instance.ReportAchievementProgress("HEARTS_COLLECTED_1", (float)(hearts) / 50.0f * 100.0f );
-		SocialPlatform.Instance.ReportAchievementProgress("HEARTS_COLLECTED_2", (float)(hearts) / 100.0f * 100.0f );
-		SocialPlatform.Instance.ReportAchievementProgress("HEARTS_COLLECTED_3", (float)(hearts) / 200.0f * 100.0f );
+		SocialPlatform.Instance.ReportAchievementProgress("HEARTS_COLLECTED_1", hearts / 50.0f * 100.0f );
+		SocialPlatform.Instance.ReportAchievementProgress("HEARTS_COLLECTED_2", hearts / 100.0f * 100.0f );
+		SocialPlatform.Instance.ReportAchievementProgress("HEARTS_COLLECTED_3", hearts / 200.0f * 100.0f );
 	}
 
 	public static void ReportWorldComplete(int world)
@@ -16,16 +16,16 @@ public class SocialPlatformProxy : Object
 
 	public static void CheckForHeartsAchievementSurvival(int hearts)
 	{
-		SocialPlatform.Instance.ReportAchievementProgress("HEARTS_COLLECTED_SURVIVAL_1", (float)(hearts) / 10.0f * 100.0f );
-		SocialPlatform.Instance.ReportAchievementProgress("HEARTS_COLLECTED_SURVIVAL_2", (float)(hearts) / 20.0f * 100.0f );
-		SocialPlatform.Instance.ReportAchievementProgress("HEARTS_COLLECTED_SURVIVAL_3", (float)(hearts) / 50.0f * 100.0f );
+		SocialPlatform.Instance.ReportAchievementProgress("HEARTS_COLLECTED_SURVIVAL_1", hearts / 10.0f * 100.0f );
+		SocialPlatform.Instance.ReportAchievementProgress("HEARTS_COLLECTED_SURVIVAL_2", hearts / 20.0f * 100.0f );
+		SocialPlatform.Instance.ReportAchievementProgress("HEARTS_COLLECTED_SURVIVAL_3", hearts / 50.0f * 100.0f );
 	}
 
 	public static void CheckForEnemiesKilledAchievement(int enemies)
 	{
-		SocialPlatform.Instance.ReportAchievementProgress("ENEMIES_KILLED_1", (float)(enemies) / 20.0f * 100.0f );
-		SocialPlatform.Instance.ReportAchievementProgress("ENEMIES_KILLED_2", (float)(enemies) / 50.0f * 100.0f );
-		SocialPlatform.Instance.ReportAchievementProgress("ENEMIES_KILLED_3", (float)(enemies) / 100.0f * 100.0f );
+		SocialPlatform.Instance.ReportAchievementProgress("ENEMIES_KILLED_1", enemies / 20.0f * 100.0f );
+		SocialPlatform.Instance.ReportAchievementProgress("ENEMIES_KILLED_2", enemies / 50.0f * 100.0f );
+		SocialPlatform.Instance.ReportAchievementProgress("ENEMIES_KILLED_3", enemies / 100.0f * 100.0f );
 	}
 
 	public static void CheckLevelCompletedWithoutMoving()
