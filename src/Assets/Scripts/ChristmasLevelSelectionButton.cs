@@ -65,7 +65,7 @@ public class ChristmasLevelSelectionButton : MonoBehaviour
 		}
 		else
 		{
-			DecorativeObject.SpriteObject so = DecorativeObject.Instance.m_sprites.Find(delegate(DecorativeObject.SpriteObject so0) { return so0.name.Equals(ld.costume); });
+			DecorativeObject.SpriteObject so = DecorativeObject.Instance.m_sprites.Find(delegate(DecorativeObject.SpriteObject obj) { return obj.name.Equals(ld.costume); });
 			m_costumeSprite.sprite2D = so.sprite;
 			
 			m_costumeSprite.transform.localPosition = so.positionUI;

@@ -180,8 +180,8 @@ public class FetchLevelDataRealtime : MonoBehaviour
         }
 
         // Glue blocks
-        foreach (XmlNode simpleCanvasBlock in glueCanvasBlocks) {
-            string[] glueBlockArray = simpleCanvasBlock.InnerText.Split(';');
+        foreach (XmlNode glueCanvasBlock in glueCanvasBlocks) {
+            string[] glueBlockArray = glueCanvasBlock.InnerText.Split(';');
 
             GameObject glueBlocks = new GameObject("GlueBlockGroup");
             glueBlocks.transform.position = Vector3.zero;
@@ -239,9 +239,9 @@ public class FetchLevelDataRealtime : MonoBehaviour
         if (heartsBlock != null) {
             string[] hearts = heartsBlock.InnerText.Split(';');
 
-            GameObject heartArray = new GameObject("Hearts");
-            heartArray.transform.position = Vector3.zero;
-            heartArray.transform.parent = worldObj.transform;
+            GameObject heartGroup = new GameObject("Hearts");
+            heartGroup.transform.position = Vector3.zero;
+            heartGroup.transform.parent = worldObj.transform;
 
             foreach (string heart in hearts) {
                 string[] position = heart.Split(',');
@@ -249,7 +249,7 @@ public class FetchLevelDataRealtime : MonoBehaviour
 
                 GameObject heartObj = Instantiate(this.heart) as GameObject;
                 heartObj.transform.position = heartObjPosition;
-                heartObj.transform.parent = heartArray.transform;
+                heartObj.transform.parent = heartGroup.transform;
             }
         }
 

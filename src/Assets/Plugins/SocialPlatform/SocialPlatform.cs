@@ -272,17 +272,17 @@ public class SocialPlatform : MonoBehaviour
 		XmlDocument xmlDocument = new XmlDocument();
 		xmlDocument.LoadXml(metaDataFile.text);
 		
-		XmlNodeList bNodes = xmlDocument.GetElementsByTagName("achievement");
-		XmlNodeList lNodes = xmlDocument.GetElementsByTagName("leaderboard");
+		XmlNodeList achievementNodes = xmlDocument.GetElementsByTagName("achievement");
+		XmlNodeList leaderboardNodes = xmlDocument.GetElementsByTagName("leaderboard");
 		
 		m_socialAchievementDataDictionary.Clear();
 		m_socialLeaderboardDataDictionary.Clear();
 		
-		foreach(XmlNode bNode in bNodes)
+		foreach(XmlNode achievementNode in achievementNodes)
 		{ 
 			var newAchievement = new SocialDataHolder();
 			
-			foreach(XmlNode platform in bNode.ChildNodes)
+			foreach(XmlNode platform in achievementNode.ChildNodes)
 			{						
 				Platform platformType;
 				
@@ -312,14 +312,14 @@ public class SocialPlatform : MonoBehaviour
 				newAchievement.platform = platformType;
 			}
 
-			m_socialAchievementDataDictionary.Add(bNode.Attributes["id"].Value, newAchievement);
+			m_socialAchievementDataDictionary.Add(achievementNode.Attributes["id"].Value, newAchievement);
 		}
 		
-		foreach(XmlNode lNode in lNodes)
+		foreach(XmlNode leaderboardNode in leaderboardNodes)
 		{ 
 			var newLeaderboard = new SocialDataHolder();
 			
-			foreach(XmlNode platform in lNode.ChildNodes)
+			foreach(XmlNode platform in leaderboardNode.ChildNodes)
 			{						
 				Platform platformType;
 				
@@ -349,7 +349,7 @@ public class SocialPlatform : MonoBehaviour
 				newLeaderboard.platform = platformType;
 			}
 
-			m_socialLeaderboardDataDictionary.Add(lNode.Attributes["id"].Value, newLeaderboard);
+			m_socialLeaderboardDataDictionary.Add(leaderboardNode.Attributes["id"].Value, newLeaderboard);
 		}
 	}
 	

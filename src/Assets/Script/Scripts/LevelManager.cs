@@ -311,7 +311,7 @@ public class LevelManager : MonoBehaviour {
 			LoaderManager.Instance.LoadLevel();
 	}
 	
-	public void CostumeCollected(DecorativeObject costumeSprite) {
+	public void CostumeCollected(DecorativeObject costume) {
 		m_costumeCollected = true;
 	}
 	
