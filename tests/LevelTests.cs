@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Jobs 8 to 14 and 16: level selection, the special worlds, playing a level, deaths, level complete, survival,
+// Level selection, the special worlds, playing a level, deaths, level complete, survival,
 // gravity, achievements; then the rules they rest on
 public class LevelTests : GameTest
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 1 to 7, 15 and 21: the splash screen, the main menu and its menus, the cutscene, the texts
+// The splash screen, the main menu and its menus, the cutscene, the texts
 public class StartTests : GameTest
 {
 	static DataLoader Save { get { return DataLoader.Instance; } }

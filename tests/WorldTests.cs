@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Jobs 17 to 20: the love cards and the Christmas, treasure and social worlds (the last with the server stand-in
+// The love cards and the Christmas, treasure and social worlds (the last with the server stand-in
 // on a free loopback port); then the rules they rest on
 public class WorldTests : GameTest, IDisposable
 {
